@@ -77,7 +77,7 @@ public class CViewStageMapState : MonoBehaviour
         }
         else
         {
-            CPanelStageMap tmpPanelStageMap = MonoSingleton<GameMain>.Instance.subPanelList[(int)CPanelGroup.ePanelGroupName.StageMap] as CPanelStageMap;
+            CPanelStageMap tmpPanelStageMap = MonoSingleton<GameMain>.Instance.subPanelList[(int)CPanel.SubPanelMenu.StageMap] as CPanelStageMap;
 
             RectTransform tmpStageRect = tmpPanelStageMap.ScrollStageMap.content.GetComponent<RectTransform>();
             

@@ -125,6 +125,8 @@ public class GameMain : MonoSingleton<GameMain>
 			yield return new WaitForSeconds(0.09f);
 		}
 
+		RefreshCrossPromotionIcon();
+
 		// The first-make tutorial waits until the list animation is done so the button it points
 		// at is already in place.
 		if(!MonoSingleton<PlayerDataManager>.Instance.IsFirstPlay
@@ -473,7 +475,7 @@ public class GameMain : MonoSingleton<GameMain>
 				Debug.Log ("CheckAndOpenResumeEarnMoneyPopup durationTime = " + durationTime);
 				if(durationTime > 0 && durationTime >= MonoSingleton<DataManager>.Instance.HeaderData.MinResumeTimeDuration)
 				{
-					CPanelAppResumeEarning panel = subPanelList[(int)CPanel.SubPanelMenu.ResumeEarning] as CPanelAppResumeEarning;
+					CPanelAppResumeEarning panel = subPanelList[(int)CPanel.SubPanelMenu.AppResume] as CPanelAppResumeEarning;
 					panel.Show(durationTime, (double)MonoSingleton<PlayerDataManager>.Instance.Money);
 				}
 			}

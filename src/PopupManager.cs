@@ -7,6 +7,11 @@ public enum PopupType
 {
     Common = 0,
     CrossPromotion,
+    Cartoon,
+    Credit,
+    AskWatchADGetOneTimeMoney,
+    AskWatchADProductionTimeMultiply,
+    AskWatchADFullPrimeTimeGauge,
 }
 
 public class PopupManager : MonoSingleton<PopupManager>

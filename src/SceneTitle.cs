@@ -103,6 +103,8 @@ public class ConfigJson
 {
     public string AppVersion;
     public int BundleVersion;
+    public string FirebaseDBUrl;
+    public string TimeServerUrl;
 
     public ConfigJson()
     {
