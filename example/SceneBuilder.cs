@@ -325,6 +325,7 @@ public static class SceneBuilder
 
         Fill(panel);
         ListItemStageMap item = Add<ListItemStageMap>("ListItemStageMap", panel.ScrollStageMap.content);
+        Transform info = Obj("Info", item.transform).transform;
         item.ObjGroupsByState = new[] { "Complete", "Now", "Disabled", "WaitOpen" }.Select(s => Obj("State" + s, item.transform)).ToArray();
         Transform waitOpen = item.ObjGroupsByState[(int)CPanelStageMap.StageState.WaitOpen].transform;
         item.ButtonBuyForOpenChar = Btn("ButtonBuyForOpenChar", waitOpen, item, "OnPressBuyForOpenChar");
@@ -332,7 +333,7 @@ public static class SceneBuilder
         item.SpritesCharImage = Sprites("SpriteChar", 5);
         item.SpriteFrameByState = Sprites("SpriteFrame", 4);
         item.SpriteNameBackByState = Sprites("SpriteNameBack", 4);
-        panel.BaseItemStageMap = Fill(item).gameObject;
+        panel.BaseItemStageMap = Fill(item, info).gameObject;
         return panel;
     }
 

@@ -195,7 +195,7 @@ public class GameMain : MonoSingleton<GameMain>
 	}
 	public void SetTutorialTouchHere(bool active)
 	{
-		dicItemProducts[1].SetTutorialMakeMoney(active);
+		dicItemProducts[firstProductIndex].SetTutorialMakeMoney(active);
 	}
 
 	//manager

@@ -136,7 +136,7 @@ public class JobTests : IDisposable
     {
         Play.Start(serverOn: false);
         Play.Wait(3f);
-        Player.Money = 40;
+        Player.Money = 15;
         Play.Wait(0.1f);
         Assert.True(Play.Shown("ObjManagerHireAlarmIcon"));
         Assert.Equal("Max can run Lemonade for you. Hire a manager!", Play.Text("TextMessageAlarm"));
@@ -176,7 +176,7 @@ public class JobTests : IDisposable
 
     static void OpenPrimeTime()
     {
-        Player.IncreasePrimeTimeGauge(15);
+        Player.IncreasePrimeTimeGauge(10);
         Play.Wait(2.1f);
         Assert.Equal(CPanel.SubPanelMenu.PrimeTime, Play.Main.CurrentSubPanel);
         Assert.Equal("10.00s", Play.Text("TextSubPopupStartTime"));
@@ -366,7 +366,7 @@ public class JobTests : IDisposable
 
         Play.Do("tap ButtonRunUpgrade", "wait 0.1");
         Assert.True(Player.LocalDatas.DidTutorialFirstUpgrade);
-        Player.Money = 40;
+        Player.Money = 15;
         Play.Wait(0.5f);
         Assert.Single(Engine.SceneObjects(), go => go.name == "TutorialTouchHere(Clone)" && go.transform.parent.name == "ButtonBottomManager");
         Play.Do("tap ButtonBottomManager", "wait 0.1");
@@ -379,6 +379,21 @@ public class JobTests : IDisposable
         Play.Do("tap ButtonMakeIcon", "wait 0.1");
         Assert.True(Player.LocalDatas.DidTutorialFirstMake);
         Assert.False(Play.Shown("TutorialTouchHere(Clone)"));
+    }
+
+    [Fact]
+    public void TheFirstMakeTutorialPointsAtTheCurrentCharactersFirstProduct()
+    {
+        Play.Start(serverOn: false);
+        Player.CurrentCharacterType = CharacterType.Type2;
+        Player.dicWorkingData.Clear();
+        Player.LocalDatas.DidTutorialFirstMake = false;
+        Player.SaveData();
+
+        Play.Start(serverOn: false, keepSave: true);
+        Assert.Equal("ButtonMakeIcon", Engine.SceneObjects().Single(go => go.name == "TutorialTouchHere(Clone)").transform.parent.name);
+        Play.Do("tap ButtonMakeIcon", "wait 0.1");
+        Assert.True(Player.LocalDatas.DidTutorialFirstMake);
     }
 
     [Fact]

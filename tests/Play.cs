@@ -16,6 +16,12 @@ public static class Play
 {
     static HttpListener server;
 
+    /// <summary>Fails at once when a stand-in server started by hand holds the configured port.</summary>
+    static Play()
+    {
+        StandInServer.Start().Close();
+    }
+
     public static PlayerDataManager Player { get { return MonoSingleton<PlayerDataManager>.Instance; } }
     public static DataManager Data { get { return MonoSingleton<DataManager>.Instance; } }
     public static GameMain Main { get { return MonoSingleton<GameMain>.Instance; } }

@@ -174,13 +174,14 @@ public class RulesTests
         Play.Start(serverOn: false);
         PlayerDataManager player = Play.Player;
         player.LocalDatas.ContinuosPrimeTimeFailed = 2;
-        Assert.Equal(15 * 0.8f * 0.8f, player.GetPrimeTimeGaugeTarget(), 3);
+        Assert.Equal(10 * 0.8f * 0.8f, player.GetPrimeTimeGaugeTarget(), 3);
 
+        player.IncreasePrimeTimeGauge(2);
         player.OpenEnablePerk(3);
-        player.IncreasePrimeTimeGauge(4);
-        Assert.Equal(8f, player.LocalDatas.CurrentPrimeTimeGauge);
+        player.IncreasePrimeTimeGauge(2);
+        Assert.Equal(6f, player.LocalDatas.CurrentPrimeTimeGauge);
 
-        player.IncreasePrimeTimeGauge(1);
+        player.IncreasePrimeTimeGauge(0.5f);
         Assert.Equal(0f, player.LocalDatas.CurrentPrimeTimeGauge);
         Play.Wait(0.6f);
         Assert.Equal(CPanel.SubPanelMenu.PrimeTime, Play.Main.CurrentSubPanel);
