@@ -3,14 +3,13 @@
 public static class AudioController
 {
     public static string CurrentMusic;
-    public static string LastSound;
     public static bool SoundMuted;
     public static bool MusicEnabled = true;
     public static bool MusicPaused;
 
-    public static void Play(string audioID) { LastSound = audioID; }
+    public static void Play(string audioID) { }
 
-    public static void Play(string audioID, float volume, float delay = 0) { LastSound = audioID; }
+    public static void Play(string audioID, float volume, float delay = 0) { }
 
     public static void PlayMusic(string audioID) { PlayMusic(audioID, 1f, 0f, 0f); }
 

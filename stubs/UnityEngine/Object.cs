@@ -88,15 +88,6 @@ namespace UnityEngine
                 if (c is T t && c) return t;
             return default(T);
         }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var found = new List<T>();
-            foreach (GameObject go in Engine.Tree(this, includeInactive))
-                foreach (Component c in go.components)
-                    if (c is T t) found.Add(t);
-            return found.ToArray();
-        }
     }
 
     public class Component : Object
@@ -126,8 +117,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(c => c.Root == routine); }
 
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(c => c == routine); }
-
-        public void StopAllCoroutines() { Engine.StopCoroutines(c => c.Owner == this); }
     }
 
     public class Transform : Component
@@ -138,9 +127,7 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-
-        public int childCount { get { return children.Count; } }
+        public Transform parent { get { return parentTransform; } }
 
         public Transform GetChild(int index) { return children[index]; }
 

@@ -38,8 +38,6 @@ namespace UnityEngine.Events
             calls.Add(new PersistentCall { Target = target, Method = methodName, Argument = argument, HasArgument = true });
         }
 
-        public int GetPersistentEventCount() { return calls.Count; }
-
         public void SetPersistentListenerState(int index, UnityEventCallState state) { calls[index].State = state; }
 
         internal UnityEventBase CloneWith(Func<Object, Object> remap)
@@ -122,7 +120,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current
         {
             get { return currentSystem ? currentSystem : currentSystem = FindObjectOfType<EventSystem>(); }
-            set { currentSystem = value; }
         }
     }
 
