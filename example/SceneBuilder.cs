@@ -221,8 +221,8 @@ public static class SceneBuilder
 
     static CPanelManagerList BuildManagerList(Transform root)
     {
-        CPanelManagerList panel = Panel<CPanelManagerList>("PanelManager", root);
-        panel.ButtonClose = panel.transform.GetChild(0).GetComponent<Button>();
+        CPanelManagerList panel = Panel<CPanelManagerList>("PanelManager", root, null);
+        panel.ButtonClose = Btn("ButtonClose", panel.transform, panel, "OnPressClose");
         ListItemManager item = Add<ListItemManager>("ListItemManager", panel.transform);
         item.ButtonHire = Btn("ButtonHire", item.transform, item, "OnPressHire");
         item.ObjAlreadySet = Obj("ObjAlreadySet", item.transform, "hired");

@@ -129,8 +129,6 @@ namespace UnityEngine
 
         public Transform parent { get { return parentTransform; } }
 
-        public Transform GetChild(int index) { return children[index]; }
-
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
             Vector3 world = position;
