@@ -292,6 +292,7 @@ public class GameMain : MonoSingleton<GameMain>
 		}
 
 		if(MonoSingleton<TutorialManager>.Instance.IsPlayableTutorial()
+		&& MonoSingleton<PlayerDataManager>.Instance.CurrentCharacterType == CharacterType.Girl
 		&& MonoSingleton<PlayerDataManager>.Instance.LocalDatas.DidTutorialFirstManager == false
 		&& MonoSingleton<PlayerDataManager>.Instance.Money >= MonoSingleton<DataManager>.Instance.dicProductData[1].ManagerCost 
 		&& MonoSingleton<PlayerDataManager>.Instance.dicWorkingData[1].IsHiredManager == false)

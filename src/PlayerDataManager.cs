@@ -293,7 +293,7 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
         dicWorkingData.Clear();
         LocalDatas.Reset();
 
-        SaveData();
+        SaveSessionTime();
     }
 
     #endregion

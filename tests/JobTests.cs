@@ -241,17 +241,19 @@ public class JobTests : IDisposable
     [Fact]
     public void RestartOnTheLastCharacterGivesATrophyAndGoesBackToTheFirst()
     {
-        Play.Start(serverOn: false);
+        Play.Start(serverOn: true);
         Play.Do("tap ButtonRestart", "wait 0.5");
         Assert.False(Play.Button("ButtonConfirmRestart").interactable);
 
         Player.CurrentCharacterType = CharacterType.Dog;
         Player.OpenEnablePerk(1);
         Player.Money = 12345;
+        Player.lastSessionTimeStamp -= 600;
         Play.Do("tap ButtonClose", "wait 0.5", "tap ButtonRestart", "wait 0.5", "tap ButtonConfirmRestart", "wait 2.5");
-        Assert.Equal((1, CharacterType.Type1, 10d), (Player.UltCoin, Player.CurrentCharacterType, Player.Money));
+        Assert.Equal((1, CharacterType.Type1, 20d), (Player.UltCoin, Player.CurrentCharacterType, Player.Money));
         Assert.True(Player.EnablePerk(1));
         Assert.Equal(("1", "Dad"), (Play.Text("TextUltCoin"), Play.Text("TextCharName")));
+        Assert.False(Play.Shown("PanelAppResume"));
     }
 
     [Fact]
@@ -388,6 +390,8 @@ public class JobTests : IDisposable
         Player.CurrentCharacterType = CharacterType.Type2;
         Player.dicWorkingData.Clear();
         Player.LocalDatas.DidTutorialFirstMake = false;
+        Player.LocalDatas.DidTutorialFirstManager = false;
+        Player.Money = 15;
         Player.SaveData();
 
         Play.Start(serverOn: false, keepSave: true);
