@@ -234,8 +234,8 @@ public static class SceneBuilder
     static CPanelAppResumeEarning BuildResume(Transform root)
     {
         CPanelAppResumeEarning panel = Panel<CPanelAppResumeEarning>("PanelAppResume", root, null);
-        // It pops up without the slide: at start the server time comes back within a frame, and a
-        // slide-out still running from GameMain's HideAllSubPanels would close it again.
+        // It pops up without the slide: at start the server time comes back within a frame, and
+        // Show ignores a panel whose slide-out from GameMain's HideAllSubPanels still runs.
         panel.ShowOpenCloseTween = false;
         Obj("TextWelcomeBack", panel.transform, "Welcome back! While you were away you earned");
         Btn("ButtonContinue", panel.transform, panel, "OnPressContinue");

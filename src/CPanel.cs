@@ -35,7 +35,7 @@ public class CPanel : MonoBehaviour
     public virtual void Show()
     {
         // A panel already in its slide tween ignores another Show, avoiding stacked tweens.
-        if (DG.Tweening.DOTween.IsTweening(this.gameObject))
+        if (DG.Tweening.DOTween.IsTweening(transform))
             return;
 
         gameObject.SetActive(true);

@@ -47,6 +47,7 @@ public class CPanelAppResumeEarning : CPanel
     public void OnPressContinue()
     {
         MonoSingleton<PlayerDataManager>.Instance.IncreaseMoney(earnMoney);
+        earnMoney = 0;
 
         MonoSingleton<PlayerDataManager>.Instance.SaveData();
 
@@ -72,6 +73,7 @@ public class CPanelAppResumeEarning : CPanel
                 if (ret)
                 {
                     MonoSingleton<PlayerDataManager>.Instance.IncreaseMoney(earnMoney * 2);
+                    earnMoney = 0;
 
                     MonoSingleton<PlayerDataManager>.Instance.SaveData();
 

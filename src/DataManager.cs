@@ -30,7 +30,8 @@ public class DataManager : MonoSingleton<DataManager>
     }
 
     /// <summary>
-    /// Downloads the whole tables document; on an error the tables in use stay.
+    /// Downloads the whole tables document; on an error, or a body that is not JSON or is null (a
+    /// missing node), the tables in use stay.
     /// </summary>
     public IEnumerator WaitNetworkGetFirebaseDBData()
     {
@@ -39,12 +40,20 @@ public class DataManager : MonoSingleton<DataManager>
 
         if (www.error == null)
         {
-            SetTables(www.text);
+            try
+            {
+                SetTables(www.text);
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning("tables unreadable: " + e.Message);
+            }
         }
         else
         {
             Debug.LogWarning("tables download failed: " + www.error);
         }
+        www.Dispose();
     }
 
     void SetTables(string json)

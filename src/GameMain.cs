@@ -49,6 +49,7 @@ public class GameMain : MonoSingleton<GameMain>
 	public GameObject ObjGroupPrimeTImeGraph;
 	Dictionary<int, ListItemProduct> dicItemProducts = new Dictionary<int, ListItemProduct>();
 	int firstProductIndex = -1;
+	Coroutine resumeCheckCoroutine;
 
 	public GameObject ObjFullBlocking;
 
@@ -430,8 +431,9 @@ public class GameMain : MonoSingleton<GameMain>
 		{
 			if(MonoSingleton<TutorialManager>.Instance.IsPlayingTutorial == false)
 			{
-				StopCoroutine(CheckTimeAndOpenResumeEarnMoenyPopup(false));
-				StartCoroutine(CheckTimeAndOpenResumeEarnMoenyPopup(false));
+				if(resumeCheckCoroutine != null)
+					StopCoroutine(resumeCheckCoroutine);
+				resumeCheckCoroutine = StartCoroutine(CheckTimeAndOpenResumeEarnMoenyPopup(false));
 			}
 		}
 	}
@@ -662,9 +664,8 @@ public class GameMain : MonoSingleton<GameMain>
 			if(ImageDorteriaCrossPromotionButtonIcon != null)
 			{
 				ImageDorteriaCrossPromotionButtonIcon.gameObject.SetActive(true);
+				ImageDorteriaCrossPromotionButtonIcon.texture = CM_main.instance.CM_SmallIcon;
 			}
-				
-			ImageDorteriaCrossPromotionButtonIcon.texture = CM_main.instance.CM_SmallIcon;
 		}
 		else
 		{

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 
 using System.Linq;
 using JsonFx.Json;
@@ -58,13 +59,13 @@ public class SceneTitle : MonoBehaviour
         WWW wwwfirebaseDBConnecting = new WWW(DataManager.FirebaseDBUrl + "Header.json");
         yield return wwwfirebaseDBConnecting;
 
-        if (wwwfirebaseDBConnecting.error == null)
+        JsonTableHeader serverHeaderData;
+        if (wwwfirebaseDBConnecting.error == null && TryReadHeader(wwwfirebaseDBConnecting.text, out serverHeaderData))
         {
             Debug.Log("get data");
             // The local version must be read before the server header replaces it on the next
             // lines. Otherwise the comparison below would compare the server header with itself.
             int oldVersion = MonoSingleton<DataManager>.Instance.HeaderData.DataVersion;
-            JsonTableHeader serverHeaderData = JsonReader.Deserialize<JsonTableHeader>(wwwfirebaseDBConnecting.text);
             int newVersion = serverHeaderData.DataVersion;
             // The server header replaces the local one even when its version is not newer. Its
             // constants therefore apply on every successful fetch, and only the full tables depend
@@ -83,15 +84,34 @@ public class SceneTitle : MonoBehaviour
         }
         else
         {
-            // On any request error the game goes on with the locally read tables and header.
+            // On any request error, or a body that is not a header, the game goes on with the
+            // locally read tables and header.
             Debug.LogWarning("Need network");
         }
+        wwwfirebaseDBConnecting.Dispose();
 
         // This runs on every path, including a failed request, so the derived lists are always
         // built from whichever header is current before the next scene reads them. It clears
         // before rebuilding, so a second call does not throw on duplicate dictionary keys.
         MonoSingleton<DataManager>.Instance.HeaderData.SetAfterDeserialized();
         SceneManager.LoadScene(1);
+    }
+
+    /// <summary>
+    /// False for a body that does not read as a header, such as the "null" of a missing node.
+    /// </summary>
+    static bool TryReadHeader(string text, out JsonTableHeader header)
+    {
+        try
+        {
+            header = JsonReader.Deserialize<JsonTableHeader>(text);
+        }
+        catch (Exception e)
+        {
+            Debug.LogWarning("header unreadable: " + e.Message);
+            header = null;
+        }
+        return header != null;
     }
 
     void Update()
@@ -134,10 +154,10 @@ public class ItemsData
         this.Category = (int)jsonObject[0];
         this.Index = (int)jsonObject[1];
         this.Name = (string)jsonObject[2];
-        this.Cost = Convert.ToDouble(jsonObject[3]);
+        this.Cost = Convert.ToDouble(jsonObject[3], CultureInfo.InvariantCulture);
         this.Time = (int)jsonObject[4];
-        this.Earn = Convert.ToDouble(jsonObject[5]);
-        this.Makecost = Convert.ToDouble(jsonObject[6]);
+        this.Earn = Convert.ToDouble(jsonObject[5], CultureInfo.InvariantCulture);
+        this.Makecost = Convert.ToDouble(jsonObject[6], CultureInfo.InvariantCulture);
     }
 }
 
@@ -511,7 +531,7 @@ public class PerkData
         this.IconNo = (int)jsonObject[2];
         this.AbilityType = (Ability)Enum.Parse(typeof(Ability), (string)jsonObject[3]);
         this.AbilityValue = (int)jsonObject[4];
-        this.CostValue = Convert.ToDouble((string)jsonObject[5]);
+        this.CostValue = Convert.ToDouble((string)jsonObject[5], CultureInfo.InvariantCulture);
     }
 }
 
@@ -560,22 +580,22 @@ public class ProductData
         this.Category = (int) jsonObject[0];
         this.Index = (int) jsonObject[1];
         this.Name = (string) jsonObject[2];
-        this.ProductionTime = Convert.ToSingle(jsonObject[3]);
+        this.ProductionTime = Convert.ToSingle(jsonObject[3], CultureInfo.InvariantCulture);
         this.MathType = (int)jsonObject[4];
-        this.Type1_var_a0 = Convert.ToDouble((string) jsonObject[5]);
-        this.Type1_var_r = Convert.ToSingle(jsonObject[6]);
-        GetMoney_Basic = Convert.ToDouble((string)jsonObject[7]);
-        GetMoney_r = Convert.ToSingle(jsonObject[8]);
-        this.Type2_var_a0 = Convert.ToDouble((string) jsonObject[9]);
-        this.Type2_var_b0 = Convert.ToDouble((string) jsonObject[10]);
-        this.Type2_var_d = Convert.ToDouble((string) jsonObject[11]);
+        this.Type1_var_a0 = Convert.ToDouble((string) jsonObject[5], CultureInfo.InvariantCulture);
+        this.Type1_var_r = Convert.ToSingle(jsonObject[6], CultureInfo.InvariantCulture);
+        GetMoney_Basic = Convert.ToDouble((string)jsonObject[7], CultureInfo.InvariantCulture);
+        GetMoney_r = Convert.ToSingle(jsonObject[8], CultureInfo.InvariantCulture);
+        this.Type2_var_a0 = Convert.ToDouble((string) jsonObject[9], CultureInfo.InvariantCulture);
+        this.Type2_var_b0 = Convert.ToDouble((string) jsonObject[10], CultureInfo.InvariantCulture);
+        this.Type2_var_d = Convert.ToDouble((string) jsonObject[11], CultureInfo.InvariantCulture);
         First_FilledLevel = (int) jsonObject[12];
-        Filled_r = Convert.ToSingle(jsonObject[13]);
+        Filled_r = Convert.ToSingle(jsonObject[13], CultureInfo.InvariantCulture);
         this.ManagerName = (string) jsonObject[14];
         this.ManagerIconNo = (int) jsonObject[15];
-        this.ManagerCost = Convert.ToDouble((string) jsonObject[16]);
+        this.ManagerCost = Convert.ToDouble((string) jsonObject[16], CultureInfo.InvariantCulture);
         this.Multiply_Money = (int) jsonObject[17];
-        this.MasterStarMoney = Convert.ToDouble((string)jsonObject[18]);
+        this.MasterStarMoney = Convert.ToDouble((string)jsonObject[18], CultureInfo.InvariantCulture);
         this.PrimeTimeGuageMax = (int) jsonObject[19];
         this.LevelMultiplierPatternIndex = (int)jsonObject[20];
 

@@ -65,6 +65,7 @@ public class UIManager : MonoSingleton<UIManager>
                 Debug.LogWarning("server time unreadable: " + e.Message);
             }
         }
+        www.Dispose();
 
         if (received != null && received.COMMON != null && received.COMMON.result == "success"
             && received.DATA != null && received.DATA.RES_TIME != null

@@ -43,6 +43,16 @@ public class JobTests : IDisposable
         Play.Start(serverOn: false);
         Assert.Equal(1, Play.Data.HeaderData.DataVersion);
         Assert.Equal("Hot Dog", Play.Text("TextLockName"));
+
+        // A server that answers "null" for a data address without a header does the same.
+        Play.Server(true);
+        Engine.Reset();
+        SceneBuilder.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        Engine.RunFrames(2);
+        GlobalSetting.ConfigData.FirebaseDBUrl += "missing/";
+        Engine.RunSeconds(2f);
+        Assert.Equal(("Hot Dog", 1), (Play.Text("TextLockName"), Play.Data.HeaderData.DataVersion));
     }
 
     [Fact]
@@ -223,7 +233,8 @@ public class JobTests : IDisposable
     public void TheNextCharacterOpensWithEnoughSalesPointsAndReplacesTheList()
     {
         Play.Start(serverOn: false);
-        Play.Do("tap ButtonStageMap", "wait 0.5", "tap CViewStageMapState_1");
+        Play.Do("tap ButtonStageMap", "tap ButtonStageMap", "wait 1", "tap CViewStageMapState_1");
+        Assert.Equal(1f, Play.Main.subPanelList[(int)CPanel.SubPanelMenu.StageMap].ImageFullBack.color.a);
         Assert.False(Play.Button("ButtonBuyForOpenChar").interactable);
         Assert.False(MonoSingleton<PopupManager>.Instance.IsActive);
 
@@ -324,7 +335,9 @@ public class JobTests : IDisposable
         Play.Do("resume", "wait 0.5");
         Assert.True(Player.GettedServerTime);
         Assert.Matches(@"^\$10[0-2]$", Play.Text("TextEarningMoney"));
-        Play.Do("tap ButtonContinue", "wait 0.5");
+        // With the slide the panel has by default, a second tap lands while it closes.
+        Play.Main.subPanelList[(int)CPanel.SubPanelMenu.AppResume].ShowOpenCloseTween = true;
+        Play.Do("tap ButtonContinue", "tap ButtonContinue", "wait 0.5");
         Assert.InRange(Player.Money, 110, 112);
 
         Play.Do("pause");

@@ -150,14 +150,19 @@ public class RulesTests
     {
         string patterns = string.Concat(Enumerable.Range(1, 4).Select(i => "\"ProductMultiplyPatternArray_" + i + "\":\"[1," + i + "]\","));
         JsonTables tables = JsonReader.Deserialize<JsonTables>("{\"Header\":{" + patterns + "\"ProductMultiplierLevelCap\":\"[5,10]\",\"PrimeTimeDecValue_2\":1.5},"
-            + "\"Products\":[[1,7,\"Tea\",2.5,1,\"3\",1.1,\"2\",1.0,\"0\",\"0\",\"0\",0,1.0,\"Al\",1,\"9\",2,\"100\",10,1]],"
+            + "\"Products\":[[1,7,\"Tea\",2.5,1,\"3\",1.1,\"2\",1.0,\"0\",\"0\",\"0\",0,1.0,\"Al\",1,\"9.5\",2,\"100\",10,1]],"
             + "\"Perks\":[[1,\"Cheer\",1,\"PrimeGaugeFaster\",3,\"50\"]]}");
 
         Assert.IsType<int>(tables.Products[0][1]);
         Assert.IsType<double>(tables.Products[0][3]);
         Assert.IsType<long>(JsonReader.Deserialize<List<object>>("[3000000000]")[0]);
-        ProductData product = new ProductData(tables.Products[0]);
-        Assert.Equal((7, 2.5f, 9d), (product.Index, product.ProductionTime, product.ManagerCost));
+        // A device that writes decimals with a comma reads the tables' dotted strings the same.
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        ProductData product;
+        try { product = new ProductData(tables.Products[0]); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        Assert.Equal((7, 2.5f, 9.5d), (product.Index, product.ProductionTime, product.ManagerCost));
         Assert.Equal(PerkData.Ability.PrimeGaugeFaster, new PerkData(tables.Perks[0]).AbilityType);
 
         tables.Header.SetAfterDeserialized();

@@ -193,9 +193,10 @@ namespace UnityEngine
     }
 
     /// <summary>The request is made when the WWW is created (blocking, short timeout).</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(3) };
+        HttpResponseMessage response;
 
         public string text { get; private set; }
         public string error { get; private set; }
@@ -214,7 +215,7 @@ namespace UnityEngine
             }
             try
             {
-                HttpResponseMessage response = client.Send(request);
+                response = client.Send(request);
                 text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                 if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
             }
@@ -224,6 +225,8 @@ namespace UnityEngine
                 error = e.Message;
             }
         }
+
+        public void Dispose() { response?.Dispose(); }
     }
 
     public class Camera : Behaviour
