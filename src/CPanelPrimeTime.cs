@@ -119,7 +119,7 @@ public class CPanelPrimeTime : CPanel
 
         tapCountBySec = 0;
         currentGaugeValue = 0;
-        tacpCountBySecDurationTime = 0;
+        tapCountBySecDurationTime = 0;
 
         baseMPS = MonoSingleton<GameMain>.Instance.GetMPSTotalValue() * 
                     MonoSingleton<DataManager>.Instance.HeaderData.PrimeTimeGetMoneyByTapMultiply;
@@ -184,7 +184,7 @@ public class CPanelPrimeTime : CPanel
     private float currentGaugeValue;
     private float decGaugeValue;
 
-    private float tacpCountBySecDurationTime = 0;
+    private float tapCountBySecDurationTime = 0;
 
     private float touchDelayTime = 0f;
 
@@ -230,11 +230,11 @@ public class CPanelPrimeTime : CPanel
 
             // This starts the one-second window for the tap rate limit. When the window ends, the
             // count resets and a new window opens on the next tap.
-            if(tacpCountBySecDurationTime > 0)
+            if(tapCountBySecDurationTime > 0)
             {
-                tacpCountBySecDurationTime -= Time.deltaTime;
+                tapCountBySecDurationTime -= Time.deltaTime;
 
-                if (tacpCountBySecDurationTime <= 0)
+                if (tapCountBySecDurationTime <= 0)
                 {
                     tapCountBySec = 0;
                 }
@@ -484,7 +484,7 @@ public class CPanelPrimeTime : CPanel
 
             if(tapCountBySec == 0)
             {
-                tacpCountBySecDurationTime = 1f;
+                tapCountBySecDurationTime = 1f;
             }
 
             tapCountBySec++;

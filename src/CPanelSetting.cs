@@ -17,7 +17,7 @@ public class CPanelSetting : CPanel
     void Start()
     {
         TextAppVersion.text = "version v." + GlobalSetting.ConfigData.AppVersion;
-        upateView();
+        updateView();
     }
 
     void Update()
@@ -30,14 +30,14 @@ public class CPanelSetting : CPanel
         MonoSingleton<PlayerDataManager>.Instance.LocalDatas.SoundState =
             !MonoSingleton<PlayerDataManager>.Instance.LocalDatas.SoundState;
 
-        upateView();
+        updateView();
     }
 
     /// <summary>
     /// The sound-on branch also plays the click and restarts the background music. This happens on
     /// every call, including the call from Start.
     /// </summary>
-    void upateView()
+    void updateView()
     {
         Util.SetFont(TextButtonText);
 

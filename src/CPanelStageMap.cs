@@ -50,10 +50,10 @@ public class CPanelStageMap : CPanel
         {
             GameObject item = GameObject.Instantiate(BaseItemStageMap);
             item.transform.SetParent(ScrollStageMap.content.transform, false);
-            ListItemStageMap state = item.GetComponent<ListItemStageMap>();
-            state.ItemCharacterType = (CharacterType)i;
+            ListItemStageMap listItem = item.GetComponent<ListItemStageMap>();
+            listItem.ItemCharacterType = (CharacterType)i;
 
-            listItemStageMap.Add(state);
+            listItemStageMap.Add(listItem);
         }
     }
 

@@ -21,9 +21,9 @@ public class CViewPerk : MonoBehaviour, IShopSubView
         if (IsInit == false)
         {
             // 고유 설정 리스트 아이템
-            foreach (var valueLockItem in listItemPerks)
+            foreach (var listItem in listItemPerks)
             {
-                if (valueLockItem) Destroy(valueLockItem.gameObject);
+                if (listItem) Destroy(listItem.gameObject);
             }
             listItemPerks.Clear();
 

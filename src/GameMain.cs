@@ -97,7 +97,7 @@ public class GameMain : MonoSingleton<GameMain>
 		// popup and only fetches server time.
 		if(MonoSingleton<PlayerDataManager>.Instance.IsFirstPlay == false)
 		{
-			StartCoroutine(CheckTimeAndOpenResumeEarnMoenyPopup(true));
+			StartCoroutine(CheckTimeAndOpenResumeEarnMoneyPopup(true));
 		}
 		else
 		{
@@ -433,7 +433,7 @@ public class GameMain : MonoSingleton<GameMain>
 			{
 				if(resumeCheckCoroutine != null)
 					StopCoroutine(resumeCheckCoroutine);
-				resumeCheckCoroutine = StartCoroutine(CheckTimeAndOpenResumeEarnMoenyPopup(false));
+				resumeCheckCoroutine = StartCoroutine(CheckTimeAndOpenResumeEarnMoneyPopup(false));
 			}
 		}
 	}
@@ -464,7 +464,7 @@ public class GameMain : MonoSingleton<GameMain>
 	/// offset is taken out of the elapsed time. The popup opens only if the corrected duration is
 	/// positive and still reaches the minimum.
 	/// </summary>
-	IEnumerator CheckTimeAndOpenResumeEarnMoenyPopup(bool isAppStart)
+	IEnumerator CheckTimeAndOpenResumeEarnMoneyPopup(bool isAppStart)
 	{
 		if(ConvertFormat.GetTimeStampUtc() - MonoSingleton<PlayerDataManager>.Instance.lastSessionTimeStamp >= MonoSingleton<DataManager>.Instance.HeaderData.MinResumeTimeDuration)
 		{

@@ -38,9 +38,9 @@ public class ListItemManager : MonoBehaviour
 
 		TextManagerName.text = MonoSingleton<DataManager>.Instance.dicProductData[ProductIndex].ManagerName;
 
-		string parsedValue, metricPrfix;
-		BigNumberHelper.ToBigNumberString(MonoSingleton<DataManager>.Instance.dicProductData[ProductIndex].ManagerCost, out parsedValue, out metricPrfix);
-		TextManagerCost.text = "$" + parsedValue + " " + metricPrfix;
+		string parsedValue, metricPrefix;
+		BigNumberHelper.ToBigNumberString(MonoSingleton<DataManager>.Instance.dicProductData[ProductIndex].ManagerCost, out parsedValue, out metricPrefix);
+		TextManagerCost.text = "$" + parsedValue + " " + metricPrefix;
 
 		TextManagerByProduct.text = "runs " + MonoSingleton<DataManager>.Instance.dicProductData[ProductIndex].Name;
 
