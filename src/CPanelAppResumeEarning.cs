@@ -31,8 +31,7 @@ public class CPanelAppResumeEarning : CPanel
 
         TextEarningMoney.text = "$" + BigNumberHelper.ToBigNumberString(earnMoney);
 
-        double dDobuleEarngingMoney = earnMoney * 2;
-        TextDoubleEarningMoeny.text = string.Format("(${0})", BigNumberHelper.ToBigNumberString(dDobuleEarngingMoney));
+        TextDoubleEarningMoeny.text = string.Format("(${0})", BigNumberHelper.ToBigNumberString(earnMoney * 2));
 
         // Saved on show, before any payout is chosen.
         MonoSingleton<PlayerDataManager>.Instance.SaveData();

@@ -522,8 +522,6 @@ public class CPanelPrimeTime : CPanel
 
         currentTouchCount++;
 
-        float scale = getObjScaleByGauge();
-
         // A new punch tween starts only after the previous one finishes, so fast taps do not stack
         // offsets.
         if(increaseTweener == null || !increaseTweener.IsPlaying())

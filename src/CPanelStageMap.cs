@@ -104,7 +104,7 @@ public class CPanelStageMap : CPanel
         if (characterType < MonoSingleton<PlayerDataManager>.Instance.CurrentCharacterType)
             return StageState.Complete;
 
-        if ((int)(MonoSingleton<PlayerDataManager>.Instance.CurrentCharacterType + 1) == (int)characterType
+        if (MonoSingleton<PlayerDataManager>.Instance.CurrentCharacterType + 1 == characterType
             && MonoSingleton<PlayerDataManager>.Instance.EnableOpenNextCharacter())
         {
             return StageState.WaitOpen;

@@ -34,7 +34,7 @@ public class CViewPerk : MonoBehaviour, IShopSubView
             int tmpCurrentCount = 0;
             foreach (var valuePerkData in MonoSingleton<DataManager>.Instance.dicPerkData.Values)
             {
-                GameObject tmpGameObject = (GameObject)Instantiate(BaseListItem);
+                GameObject tmpGameObject = Instantiate(BaseListItem);
                 tmpGameObject.transform.SetParent(BaseScrollRect.content.transform, false);
                 // The second argument is the row's position, 0 for the first perk, 1 for the
                 // second, and so on.

@@ -221,7 +221,7 @@ public class GameMain : MonoSingleton<GameMain>
 	/// </summary>
 	void FixedUpdate()
 	{
-		TextUserMoney.SetData((double)MonoSingleton<PlayerDataManager>.Instance.Money, "$");
+		TextUserMoney.SetData(MonoSingleton<PlayerDataManager>.Instance.Money, "$");
 
 		checkHireAlarmIcon();
 		checkShopAlarmIcon();
@@ -232,7 +232,7 @@ public class GameMain : MonoSingleton<GameMain>
         // left gives 0.25. The button stays disabled while any time remains.
         if(MonoSingleton<PlayerDataManager>.Instance.LocalDatas.RemainADOneTimeGetCoolTime > 0f)
         {
-			ImageWatchADGetOneTimeMoneyFilled.fillAmount =  (float) (MonoSingleton<PlayerDataManager>.Instance.LocalDatas.RemainADOneTimeGetCoolTime / MonoSingleton<DataManager>.Instance.HeaderData.ADOneTimeGetMoneyCoolTimeSec);
+			ImageWatchADGetOneTimeMoneyFilled.fillAmount = MonoSingleton<PlayerDataManager>.Instance.LocalDatas.RemainADOneTimeGetCoolTime / MonoSingleton<DataManager>.Instance.HeaderData.ADOneTimeGetMoneyCoolTimeSec;
 			
 			if(ButtonWatchADGetOneTimeMoney.interactable == true)
 			{
@@ -249,7 +249,7 @@ public class GameMain : MonoSingleton<GameMain>
 
         if(MonoSingleton<PlayerDataManager>.Instance.LocalDatas.RemainADProductionTimeActiveTimeSec > 0f)
         {
-			ImageWatchADProductionTimeMultiplyFilled.fillAmount = (float) (MonoSingleton<PlayerDataManager>.Instance.LocalDatas.RemainADProductionTimeActiveTimeSec / MonoSingleton<DataManager>.Instance.HeaderData.ADProductionTimeActivatedTimeSec);
+			ImageWatchADProductionTimeMultiplyFilled.fillAmount = MonoSingleton<PlayerDataManager>.Instance.LocalDatas.RemainADProductionTimeActiveTimeSec / MonoSingleton<DataManager>.Instance.HeaderData.ADProductionTimeActivatedTimeSec;
 
 			if(ButtonWatchADProductionTimeMultiply.interactable == true)
 			{
@@ -267,7 +267,7 @@ public class GameMain : MonoSingleton<GameMain>
 		
 		if(MonoSingleton<PlayerDataManager>.Instance.LocalDatas.RemainADFullPrimeTimeGaugeCoolTime > 0f)
         {
-			ImageWatchADFullPrimeTimeGaugeFilled.fillAmount = (float) (MonoSingleton<PlayerDataManager>.Instance.LocalDatas.RemainADFullPrimeTimeGaugeCoolTime / MonoSingleton<DataManager>.Instance.HeaderData.ADPrimeTimeGaugeFullCoolTimeSec);
+			ImageWatchADFullPrimeTimeGaugeFilled.fillAmount = MonoSingleton<PlayerDataManager>.Instance.LocalDatas.RemainADFullPrimeTimeGaugeCoolTime / MonoSingleton<DataManager>.Instance.HeaderData.ADPrimeTimeGaugeFullCoolTimeSec;
 
 			if(ButtonWatchADFullPrimeTimeGauge.interactable == true)
 			{
@@ -479,7 +479,7 @@ public class GameMain : MonoSingleton<GameMain>
 				if(durationTime > 0 && durationTime >= MonoSingleton<DataManager>.Instance.HeaderData.MinResumeTimeDuration)
 				{
 					CPanelAppResumeEarning panel = subPanelList[(int)CPanel.SubPanelMenu.AppResume] as CPanelAppResumeEarning;
-					panel.Show(durationTime, (double)MonoSingleton<PlayerDataManager>.Instance.Money);
+					panel.Show(durationTime, MonoSingleton<PlayerDataManager>.Instance.Money);
 				}
 			}
 		}

@@ -42,11 +42,8 @@ public class ListItemPerk : MonoBehaviour
 		Util.SetFont(TextPerkDesc);
 		// The description text comes from the language key "Perk_" plus the ability type,
 		// formatted with the ability value.
-		TextPerkDesc.text = string.Format(MonoSingleton<DataManager>.Instance.GetLangValue("Perk_" + data.AbilityType), data.AbilityValue);;
-		
+		TextPerkDesc.text = string.Format(MonoSingleton<DataManager>.Instance.GetLangValue("Perk_" + data.AbilityType), data.AbilityValue);
 
-		string parsedValue, metricPrfix;
-		BigNumberHelper.ToBigNumberString(data.CostValue, out parsedValue, out metricPrfix);
 		ViewBigNumberCost.SetData(data.CostValue, "$");
 
 		MonoSingleton<UIManager>.Instance.SetListItemBackgroundSize(ImageBackground, ListOrderIndex, true);

@@ -572,7 +572,7 @@ public class ListItemProduct : MonoBehaviour
 	{
 		if (active)
 		{
-			objTutorialTouchHere = (GameObject)Instantiate(PrefabTutorialTouchHere);
+			objTutorialTouchHere = Instantiate(PrefabTutorialTouchHere);
 			if (objTutorialTouchHere)
 			{
 				objTutorialTouchHere.transform.SetParent(ButtonMakeIcon.transform, false);

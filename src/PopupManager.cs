@@ -73,7 +73,7 @@ public class PopupManager : MonoSingleton<PopupManager>
         // Hides the shared message panel so only the spawned prefab shows.
         ObjCommonPanel.gameObject.SetActive(false);
 
-        GameObject copiedPopup = Instantiate(PrefabPopupTypes[(int)popupType]) as GameObject;
+        GameObject copiedPopup = Instantiate(PrefabPopupTypes[(int)popupType]);
 
         // Passing false keeps the prefab's local layout instead of its world position.
         copiedPopup.transform.SetParent(ObjCommonPanel.transform.parent, false);

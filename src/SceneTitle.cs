@@ -292,20 +292,12 @@ public class JsonTableHeader
 
         // Deserialize returns null for a null field, and ToList on null throws. Every array field
         // must therefore be present in the header.
-        var tempList = JsonReader.Deserialize<Int32[]>(ProductMultiplierLevelCap);
-        listMultiplierLevelCap = tempList.ToList();
+        listMultiplierLevelCap = JsonReader.Deserialize<Int32[]>(ProductMultiplierLevelCap).ToList();
 
-        var tempListMultiplier = JsonReader.Deserialize<Int32[]>(ProductMultiplyPatternArray_1);
-        dicMultiplierPattern.Add(1, tempListMultiplier.ToList());
-
-        tempListMultiplier = JsonReader.Deserialize<Int32[]>(ProductMultiplyPatternArray_2);
-        dicMultiplierPattern.Add(2, tempListMultiplier.ToList());
-
-        tempListMultiplier = JsonReader.Deserialize<Int32[]>(ProductMultiplyPatternArray_3);
-        dicMultiplierPattern.Add(3, tempListMultiplier.ToList());
-
-        tempListMultiplier = JsonReader.Deserialize<Int32[]>(ProductMultiplyPatternArray_4);
-        dicMultiplierPattern.Add(4, tempListMultiplier.ToList());
+        dicMultiplierPattern.Add(1, JsonReader.Deserialize<Int32[]>(ProductMultiplyPatternArray_1).ToList());
+        dicMultiplierPattern.Add(2, JsonReader.Deserialize<Int32[]>(ProductMultiplyPatternArray_2).ToList());
+        dicMultiplierPattern.Add(3, JsonReader.Deserialize<Int32[]>(ProductMultiplyPatternArray_3).ToList());
+        dicMultiplierPattern.Add(4, JsonReader.Deserialize<Int32[]>(ProductMultiplyPatternArray_4).ToList());
 
         listConstantPrimeLimitTime.Clear();
         listConstantPrimeLimitTime.Add(ConstantPrimeLimitTimeStage1);
