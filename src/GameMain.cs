@@ -30,7 +30,7 @@ public class GameMain : MonoSingleton<GameMain>
 	public Image ImageCharIcon;
 	public Text TextCharName;
 	public GameObject ObjAlarmNextStage;
-	public Sprite[] SpriteCharIcons = new Sprite[5];
+	public Sprite[] SpriteCharIcons = new Sprite[(int)CharacterType.Max];
 
 	//Item List
 	public ScrollRect ScrollRectMainListView;
@@ -572,7 +572,7 @@ public class GameMain : MonoSingleton<GameMain>
 		{
 			MonoSingleton<UIManager>.Instance.ShowMessageAlarm(MonoSingleton<DataManager>.Instance.GetLangValue("Message_EnableNextStage"));
 		}
-		else if((int)MonoSingleton<PlayerDataManager>.Instance.CurrentCharacterType + 1 < 5)
+		else if(MonoSingleton<PlayerDataManager>.Instance.CurrentCharacterType + 1 < CharacterType.Max)
 		{
 			string message = string.Format(MonoSingleton<DataManager>.Instance.GetLangValue("Message_GetPrimeStar"), (MonoSingleton<DataManager>.Instance.NeedSalesPointForOpenNextCharacter(MonoSingleton<PlayerDataManager>.Instance.CurrentCharacterType) - MonoSingleton<PlayerDataManager>.Instance.LocalDatas.TotalSalesPointOfCurrentStage));
 			MonoSingleton<UIManager>.Instance.ShowMessageAlarm(message);

@@ -71,7 +71,7 @@ public class ListItemProduct : MonoBehaviour
 	/// One group per state Lock, Ready, Run; SetState shows only the group whose index equals the
 	/// state, so Max has no group.
 	/// </summary>
-	public GameObject[] ObjGroups = new GameObject[3];
+	public GameObject[] ObjGroups = new GameObject[(int)ListState.Max];
 	/// <summary>
 	/// Set whenever the level or cost text may have changed; the Run branch of UpdateView clears it
 	/// after refreshing level and earning, while the Lock and Ready cost texts keep refreshing
