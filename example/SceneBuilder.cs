@@ -110,7 +110,7 @@ public static class SceneBuilder
         PopupManager popups = BuildPopups(root, camera);
 
         UIManager ui = Add<UIManager>("UIManager", root);
-        ui.SpritesGameBG = Sprites("SpriteGameBG", 5);
+        ui.SpritesGameBG = Sprites("SpriteGameBG", (int)CharacterType.Max);
         ui.SpritesListItemBackground = Sprites("SpriteListItemBackground", 2);
         ui.ObjMessageAlarm = Obj("ObjMessageAlarm", ui.transform, false);
         ui.TextMessageAlarm = Add<Text>("TextMessageAlarm", ui.ObjMessageAlarm.transform);
@@ -136,7 +136,7 @@ public static class SceneBuilder
         main.ButtonWatchADGetOneTimeMoney = Btn("ButtonWatchADGetOneTimeMoney", m, main, "OnPressADOneTimeGetMoney");
         main.ButtonWatchADProductionTimeMultiply = Btn("ButtonWatchADProductionTimeMultiply", m, main, "OnPressADProductionTimeMultiply");
         main.ButtonWatchADFullPrimeTimeGauge = Btn("ButtonWatchADFullPrimeTimeGauge", m, main, "OnPressADFullPrimeTimeGauge");
-        main.SpriteCharIcons = Sprites("SpriteCharIcon", 5);
+        main.SpriteCharIcons = Sprites("SpriteCharIcon", (int)CharacterType.Max);
         main.PrefabItems = BuildProductRow(touchHere);
         main.ObjRewardPrimeStarPanel = Obj("ObjRewardPrimeStarPanel", root, "You got a prime star!", false);
         main.AnimatorRewardPrimeStar = main.ObjRewardPrimeStarPanel.AddComponent<Animator>();
@@ -318,9 +318,9 @@ public static class SceneBuilder
         state.gameObject.AddComponent<CanvasGroup>();
         state.gameObject.AddComponent<Image>();
         Wire(state.gameObject.AddComponent<Button>(), state, "OnPressThis");
-        state.SpriteFramesByState = Sprites("SpriteFrame", 4);
-        state.SpriteNameBacksByState = Sprites("SpriteNameBack", 4);
-        state.SpritesCharImage = Sprites("SpriteChar", 5);
+        state.SpriteFramesByState = Sprites("SpriteFrame", (int)CPanelStageMap.StageState.Max);
+        state.SpriteNameBacksByState = Sprites("SpriteNameBack", (int)CPanelStageMap.StageState.Max);
+        state.SpritesCharImage = Sprites("SpriteChar", (int)CharacterType.Max);
         panel.BaseStageMapState = Fill(state);
 
         Fill(panel);
@@ -330,9 +330,9 @@ public static class SceneBuilder
         Transform waitOpen = item.ObjGroupsByState[(int)CPanelStageMap.StageState.WaitOpen].transform;
         item.ButtonBuyForOpenChar = Btn("ButtonBuyForOpenChar", waitOpen, item, "OnPressBuyForOpenChar");
         item.TextNeedSalesPoint = Add<Text>("TextNeedSalesPoint", waitOpen);
-        item.SpritesCharImage = Sprites("SpriteChar", 5);
-        item.SpriteFrameByState = Sprites("SpriteFrame", 4);
-        item.SpriteNameBackByState = Sprites("SpriteNameBack", 4);
+        item.SpritesCharImage = Sprites("SpriteChar", (int)CharacterType.Max);
+        item.SpriteFrameByState = Sprites("SpriteFrame", (int)CPanelStageMap.StageState.Max);
+        item.SpriteNameBackByState = Sprites("SpriteNameBack", (int)CPanelStageMap.StageState.Max);
         panel.BaseItemStageMap = Fill(item, info).gameObject;
         return panel;
     }
